@@ -1,4 +1,3 @@
-using Syroot.KnownFolders;
 using System;
 using System.CodeDom;
 using System.Collections.Generic;

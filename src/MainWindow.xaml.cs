@@ -27,7 +27,6 @@ using FormsClipboard = System.Windows.Forms.Clipboard;
 using MessageBox = System.Windows.MessageBox;
 using Paragraph = System.Windows.Documents.Paragraph;
 using Rectangle = System.Windows.Shapes.Rectangle;
-using Size = SyvoDor.Common.Size;
 
 namespace SyvoDor.Widget
 {

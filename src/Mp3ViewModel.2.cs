@@ -5,9 +5,8 @@ namespace SyvoDor.Widget
     /// <summary>
     /// Supports Mp3 Settings Page . 
     /// </summary>
-    public class Mp3ViewModel : ObservableObject, IPageViewModel
+    public partial class Mp3ViewModel : ObservableObject, IPageViewModel
     {
-        private WidgetUserSettings _userSettings;
         /// <summary>
         /// Maps the label shown to the user to the voice code kept as the selected value. Codes
         /// follow "xxXX" with an optional ":F"/":M" gender and a voice name, e.g. "czCH:F:Iva";
@@ -68,17 +67,6 @@ namespace SyvoDor.Widget
           { "Fastest", "10" },
         };
 
-        public Mp3ViewModel()
-        {
-            // Both outputs start from the saved settings, so the page opens on the user's last
-            // choice; the saved values are taken as-is without checking them against these lists.
-            _userSettings = WidgetUserSettings.GetInstance;
-            OutputMp3Language = _userSettings.MP3_language;
-            OutputMp3Speed=_userSettings.MP3_speedoptions;
-        }
-
-
-
         public string Name
         {
             get
@@ -94,7 +82,5 @@ namespace SyvoDor.Widget
         public string OutputMp3Speed { get; set; }
 
         public string OutputMp3Language { get; set; }
-
-        public bool SelectedConversionType { get; set; }
     }
 }

@@ -7,7 +7,7 @@ namespace SyvoDor.Widget
     /// <summary>
     /// ViewModel for MP3 page to initialize the option settings with respective default values.
     /// </summary>
-    public class Mp3ViewModel : ObservableObject, IPageViewModel
+    public partial class Mp3ViewModel : ObservableObject, IPageViewModel
     {
         private WidgetUserSettings _userSettings;
 
@@ -71,14 +71,10 @@ namespace SyvoDor.Widget
             OutputAudioLanguage = _userSettings.Audio_language;
             OutputAudioPlayList = _userSettings.Audio_titlesheets;
             OutputAudioSpeed = _userSettings.Audio_targetaudiorate;
-        }
-
-        public string Name
-        {
-            get
-            {
-                return "Audio";
-            }
+            // The MP3 outputs start from the saved settings too, so the page opens on the user's
+            // last choice; the saved values are taken as-is without checking them against the lists.
+            OutputMp3Language = _userSettings.MP3_language;
+            OutputMp3Speed = _userSettings.MP3_speedoptions;
         }
 
         public string OutputAudioLanguage { get; set; }
