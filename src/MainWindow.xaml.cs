@@ -614,8 +614,8 @@ namespace SyvoDor.Widget
             var legitDactoList = new List<SyvoDorDTO>();
             try
             {
-                // Pasted files take their names from the "filename" mapping entry, not from the
-                // file name, and go straight to conversion.
+                // Pasted files are looked up in the mapping by their lower-case name without
+                // extension, as dropped files are, and go straight to conversion.
                 if (e.KeyboardDevice.Modifiers == ModifierKeys.Control && e.KeyboardDevice.IsKeyDown(Key.V)) //Ctrl + V
                 {
                     //WPF
@@ -663,11 +663,8 @@ namespace SyvoDor.Widget
                                 {
                                     var syvoDorDTO = new SyvoDorDTO();
                                     syvoDorDTO = SyvoDor.Common.Helper.GetSyvoDorDTO(selectedFiles[i]);
-                                    // FirstOrDefault returns a default pair when there is no
-                                    // "filename" key, so the row name becomes ".ext" with a null
-                                    // UniqueName.
-                                    filenames.Add(syvoDorDTO.CustomFileNamesMapping.FirstOrDefault(x => x.Key == "filename").Value);
-                                    uniquenames.Add(syvoDorDTO.CustomFileNamesMapping.FirstOrDefault(x => x.Key == "filename").Key);
+                                    filenames.Add(syvoDorDTO.CustomFileNamesMapping.FirstOrDefault(x => x.Key == Path.GetFileNameWithoutExtension(selectedFiles[i].ToLower())).Value);
+                                    uniquenames.Add(syvoDorDTO.CustomFileNamesMapping.FirstOrDefault(x => x.Key == Path.GetFileNameWithoutExtension(selectedFiles[i].ToLower())).Key);
                                     extension = syvoDorDTO.FileExtention;
                                     legitDactoList.Add(syvoDorDTO);
                                 }
@@ -718,8 +715,8 @@ namespace SyvoDor.Widget
                                         {
                                             var syvoDorDTO = new SyvoDorDTO();
                                             syvoDorDTO = SyvoDor.Common.Helper.GetSyvoDorDTO(selectedFiles[i]);
-                                            filenames.Add(syvoDorDTO.CustomFileNamesMapping.FirstOrDefault(x => x.Key == "filename").Value);
-                                            uniquenames.Add(syvoDorDTO.CustomFileNamesMapping.FirstOrDefault(x => x.Key == "filename").Key);
+                                            filenames.Add(syvoDorDTO.CustomFileNamesMapping.FirstOrDefault(x => x.Key == Path.GetFileNameWithoutExtension(selectedFiles[i].ToLower())).Value);
+                                            uniquenames.Add(syvoDorDTO.CustomFileNamesMapping.FirstOrDefault(x => x.Key == Path.GetFileNameWithoutExtension(selectedFiles[i].ToLower())).Key);
                                             extension = syvoDorDTO.FileExtention;
                                             legitDactoList.Add(syvoDorDTO);
                                         }

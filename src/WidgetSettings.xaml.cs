@@ -1450,8 +1450,8 @@ namespace SyvoDor.Widget
 
         private void RadioButton_Checked(object sender, RoutedEventArgs e)
         {
-            // The choice is only logged. The selected page comes from the IsChecked binding, not
-            // from this handler.
+            // The choice is only logged. The radio button's ChangePageCommand shows its page, not
+            // this handler.
             var choice = ((RadioButton)sender).Content.ToString().ToLowerInvariant();
             Console.WriteLine(choice);
             // Stops the Checked event from bubbling to the tab control.
