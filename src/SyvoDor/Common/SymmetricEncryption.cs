@@ -15,13 +15,23 @@ namespace SyvoDor.Common
         private const string Passphrase = "SyvoDor.Widget.UserSettings";
         private static readonly byte[] Salt = Encoding.UTF8.GetBytes("SyvoDor.Common.Salt");
 
+        /// <summary>
+        /// Derived once: every reload of the settings decrypts the password.
+        /// </summary>
+        private static readonly byte[] Key = DeriveKey();
+
+        private static byte[] DeriveKey()
+        {
+            using (var derived = new Rfc2898DeriveBytes(Passphrase, Salt, 10000))
+            {
+                return derived.GetBytes(32);
+            }
+        }
+
         private static Aes CreateAes()
         {
             var aes = Aes.Create();
-            using (var derived = new Rfc2898DeriveBytes(Passphrase, Salt, 10000))
-            {
-                aes.Key = derived.GetBytes(32);
-            }
+            aes.Key = Key;
             return aes;
         }
 
