@@ -23,7 +23,6 @@ namespace SyvoDor.Widget
             int position = Array.FindIndex(files, x => x.ToLower() == file) + 1;
             lblFile.Content = $"File {position} of {files.Length}, {Path.GetFileName(file)}: name of the _converted file";
             ConvertedFileName.Text = Path.GetFileNameWithoutExtension(file);
-            ConvertedFileName.Focus();
         }
 
         public void PositionLeftTop(double left, double top)
