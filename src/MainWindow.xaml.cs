@@ -327,13 +327,15 @@ namespace SyvoDor.Widget
                             await SyvoDorServiceCall.SyvoDorConvertAsync(syvoDorDTO, client, token)
                             .ContinueWith(async (urls) =>
                             {
+                                // A refused conversion throws here, for every delivery method.
+                                var downloadUrls = await urls;
                                 // With email delivery the server sends the result, so nothing is
                                 // downloaded and the rows go straight to done.
                                 if (syvoDorDTO.DeliveryMethod != "email")
                                 {
                                     using (WebClient webclient = new WebClient())
                                     {
-                                        foreach (var url in await urls)
+                                        foreach (var url in downloadUrls)
                                         {
                                             // Takes the last URL segment. For example,
                                             // ".../files/abc.pdf" gives "abc.pdf".
@@ -351,20 +353,19 @@ namespace SyvoDor.Widget
                                             // yyyy MM dd HHmm ss.ext".
                                             var myNow = DateTime.Now.ToString("yyyy MM dd HHmm ss");
                                             var actFileName = fileNameWithoutExtension + " " + myNow + fileNameExtension;
-                                            // The key is the text before the first dot, which
-                                            // LocationUri_Click looks up as a UniqueName.
-                                            // Dictionary.Add throws if the same key is added
-                                            // again.
-                                            fileValuePairs.Add(lstfile[0], actFileName);
                                             // Download is synchronous and writes into
                                             // SaveResultFilePath. That folder must already exist.
                                             webclient.DownloadFile(url, Path.Combine(syvoDorDTO.SaveResultFilePath, actFileName));
+                                            // The key is the text before the first dot, which
+                                            // LocationUri_Click looks up as a UniqueName. A
+                                            // later download of the same file replaces it.
+                                            fileValuePairs[lstfile[0]] = actFileName;
                                         }
                                     }
                                 }
 
                                 await this.Dispatcher.BeginInvoke(new OneArgDelegate(UpdateUI), "continue", syvoDorDTO);
-                            });
+                            }).Unwrap();
                         }
                         catch (Exception ex)
                         {
