@@ -375,7 +375,11 @@ namespace SyvoDor.Widget
                 }
                 catch (Exception ex)
                 {
-                    await this.Dispatcher.BeginInvoke(new OneArgDelegate(UpdateUI), "error", syvoDorDTOs[0]);
+                    // Without a token no file of the batch is sent, so every row shows the error.
+                    foreach (var syvoDorDTO in syvoDorDTOs)
+                    {
+                        await this.Dispatcher.BeginInvoke(new OneArgDelegate(UpdateUI), "error", syvoDorDTO);
+                    }
                 }
                 finally
                 {
