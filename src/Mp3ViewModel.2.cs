@@ -36,7 +36,7 @@ namespace SyvoDor.Widget
           {"Lithuanian (female, younger)","ltLT:F:Younger"},
           {"Lithuanian (female, older)","ltLT:F:Older"},
           {"Lithuanian (male, younger)","ltLT:M:Younger"},
-          {"Lithuanian (male, older)","ltLT:F:Older" },
+          {"Lithuanian (male, older)","ltLT:M:Older" },
           {"Norwegian","nbNO" },
           {"Polish","plPL" },
           {"Portugesse", "ptPT" },

@@ -32,16 +32,18 @@ namespace SyvoDor.Widget.Tests
             Assert.Equal(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory), dto.SaveResultFilePath);
         }
 
-        [Fact]
-        public void Mp3VoiceGoesAsVoiceProprietyAndShowsAsTheMp3PageLabel()
+        [Theory]
+        [InlineData("ltLT:M:Younger", ";Male;Younger", "Lithuanian (male, younger)")]
+        [InlineData("ltLT:M:Older", ";Male;Older", "Lithuanian (male, older)")]
+        public void Mp3VoiceGoesAsVoiceProprietyAndShowsAsTheMp3PageLabel(string voice, string voicePropriety, string label)
         {
-            InstalledSettings.Store(s => s.MP3_language = "ltLT:M:Younger");
+            InstalledSettings.Store(s => s.MP3_language = voice);
 
             var dto = Process("notes.txt");
 
             Assert.Equal("ltLT", dto.ConversionParameters["language"]);
-            Assert.Equal(";Male;Younger", dto.ConversionParameters["voicepropriety"]);
-            Assert.Contains("•  Language: Lithuanian (male, younger)" + Environment.NewLine, Util.GetFormattedSetttingToDisplay(dto).ToString());
+            Assert.Equal(voicePropriety, dto.ConversionParameters["voicepropriety"]);
+            Assert.Contains("•  Language: " + label + Environment.NewLine, Util.GetFormattedSetttingToDisplay(dto).ToString());
         }
 
         [Theory]
