@@ -60,7 +60,7 @@ namespace SyvoDor.Widget
 
             DirectoryInfo d2 = new DirectoryInfo(applicationData);
             DirectorySecurity d2Sec = d2.GetAccessControl();
-            d2Sec.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), FileSystemRights.FullControl, InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit, PropagationFlags.NoPropagateInherit, AccessControlType.Allow));
+            d2Sec.AddAccessRule(new FileSystemAccessRule(WindowsIdentity.GetCurrent().User, FileSystemRights.FullControl, InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit, PropagationFlags.NoPropagateInherit, AccessControlType.Allow));
             d2.SetAccessControl(d2Sec);
         }
         public override void Rollback(System.Collections.IDictionary savedState)
