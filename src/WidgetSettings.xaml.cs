@@ -1829,11 +1829,13 @@ namespace SyvoDor.Widget
         {
             using (System.Windows.Forms.FolderBrowserDialog folderDialog = new System.Windows.Forms.FolderBrowserDialog())
             {
-                // The text box takes whatever SelectedPath holds once the dialog closes, whatever
-                // the dialog's result.
-                folderDialog.ShowDialog();
-                var path = folderDialog.SelectedPath;
-                SaveFolderPath.Text = path;
+                // The text box takes the chosen folder only when the dialog is confirmed; a
+                // cancelled dialog leaves the stored folder in place.
+                if (folderDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                {
+                    var path = folderDialog.SelectedPath;
+                    SaveFolderPath.Text = path;
+                }
             }
         }
 
