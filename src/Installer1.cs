@@ -85,7 +85,7 @@ namespace SyvoDor.Widget
                 }
             }
 
-            if (myProcess != null && myProcess.Responding)
+            if (myProcess != null)
             {
                 myProcess.Kill();
             }
