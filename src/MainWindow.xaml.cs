@@ -818,7 +818,7 @@ namespace SyvoDor.Widget
                     // Otherwise actualName stays null.
                     fileValuePairs.TryGetValue(x, out actualName);
                     // "/select," opens Explorer with the file highlighted inside the folder.
-                    explorerProcess.StartInfo.Arguments = "/select,\"" + source.NavigateUri.ToString() + "\\" + actualName ?? "";
+                    explorerProcess.StartInfo.Arguments = "/select,\"" + source.NavigateUri.OriginalString + "\\" + (actualName ?? "") + "\"";
                     explorerProcess.Start();
                 }
             }
