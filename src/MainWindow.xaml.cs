@@ -74,7 +74,7 @@ namespace SyvoDor.Widget
                 // Shutdown is only queued here, so the constructor returns without calling
                 // InitializeComponent. This window is never shown.
                 App.Current.Shutdown();
-                SetForegroundWindow(Process.GetProcessesByName(proc.ProcessName).First().MainWindowHandle);
+                SetForegroundWindow(Process.GetProcessesByName(proc.ProcessName).First(p => p.Id != proc.Id).MainWindowHandle);
             }
             else
             {
