@@ -131,11 +131,11 @@ namespace SyvoDor.Widget
 
                         if (selectedConversion == -1)
                         {
-                            ((Mp3ViewModel)pages[0]).SelectedConversionType = true;
-                            ((BrailleViewModel)pages[1]).SelectedConversionType = false;
-                            ((EbookViewModel)pages[2]).SelectedConversionType = false;
-                            ((AccessibilityViewModel)pages[3]).SelectedConversionType = false;
-                            ((DaisyViewModel)pages[4]).SelectedConversionType = false;
+                            pages[0].SelectedConversionType = true;
+                            pages[1].SelectedConversionType = false;
+                            pages[2].SelectedConversionType = false;
+                            pages[3].SelectedConversionType = false;
+                            pages[4].SelectedConversionType = false;
                             dataContext.CurrentPageViewModel = pages[0];
                         }
                         else
@@ -143,46 +143,46 @@ namespace SyvoDor.Widget
                             switch (selectedConversion)
                             {
                                 case 0:
-                                    ((Mp3ViewModel)pages[0]).SelectedConversionType = true;
-                                    ((BrailleViewModel)pages[1]).SelectedConversionType = false;
-                                    ((EbookViewModel)pages[2]).SelectedConversionType = false;
-                                    ((AccessibilityViewModel)pages[3]).SelectedConversionType = false;
-                                    ((DaisyViewModel)pages[4]).SelectedConversionType = false;
+                                    pages[0].SelectedConversionType = true;
+                                    pages[1].SelectedConversionType = false;
+                                    pages[2].SelectedConversionType = false;
+                                    pages[3].SelectedConversionType = false;
+                                    pages[4].SelectedConversionType = false;
                                     break;
                                 case 1:
-                                    ((Mp3ViewModel)pages[0]).SelectedConversionType = false;
-                                    ((BrailleViewModel)pages[1]).SelectedConversionType = true;
-                                    ((EbookViewModel)pages[2]).SelectedConversionType = false;
-                                    ((AccessibilityViewModel)pages[3]).SelectedConversionType = false;
-                                    ((DaisyViewModel)pages[4]).SelectedConversionType = false;
+                                    pages[0].SelectedConversionType = false;
+                                    pages[1].SelectedConversionType = true;
+                                    pages[2].SelectedConversionType = false;
+                                    pages[3].SelectedConversionType = false;
+                                    pages[4].SelectedConversionType = false;
                                     break;
                                 case 2:
-                                    ((Mp3ViewModel)pages[0]).SelectedConversionType = false;
-                                    ((BrailleViewModel)pages[1]).SelectedConversionType = false;
-                                    ((EbookViewModel)pages[2]).SelectedConversionType = true;
-                                    ((AccessibilityViewModel)pages[3]).SelectedConversionType = false;
-                                    ((DaisyViewModel)pages[4]).SelectedConversionType = false;
+                                    pages[0].SelectedConversionType = false;
+                                    pages[1].SelectedConversionType = false;
+                                    pages[2].SelectedConversionType = true;
+                                    pages[3].SelectedConversionType = false;
+                                    pages[4].SelectedConversionType = false;
                                     break;
                                 case 3:
-                                    ((Mp3ViewModel)pages[0]).SelectedConversionType = false;
-                                    ((BrailleViewModel)pages[1]).SelectedConversionType = false;
-                                    ((EbookViewModel)pages[2]).SelectedConversionType = false;
-                                    ((AccessibilityViewModel)pages[3]).SelectedConversionType = true;
-                                    ((DaisyViewModel)pages[4]).SelectedConversionType = false;
+                                    pages[0].SelectedConversionType = false;
+                                    pages[1].SelectedConversionType = false;
+                                    pages[2].SelectedConversionType = false;
+                                    pages[3].SelectedConversionType = true;
+                                    pages[4].SelectedConversionType = false;
                                     break;
                                 case 4:
-                                    ((Mp3ViewModel)pages[0]).SelectedConversionType = false;
-                                    ((BrailleViewModel)pages[1]).SelectedConversionType = false;
-                                    ((EbookViewModel)pages[2]).SelectedConversionType = false;
-                                    ((AccessibilityViewModel)pages[3]).SelectedConversionType = false;
-                                    ((DaisyViewModel)pages[4]).SelectedConversionType = true;
+                                    pages[0].SelectedConversionType = false;
+                                    pages[1].SelectedConversionType = false;
+                                    pages[2].SelectedConversionType = false;
+                                    pages[3].SelectedConversionType = false;
+                                    pages[4].SelectedConversionType = true;
                                     break;
                                 default:
-                                    ((Mp3ViewModel)pages[0]).SelectedConversionType = true;
-                                    ((BrailleViewModel)pages[1]).SelectedConversionType = false;
-                                    ((EbookViewModel)pages[2]).SelectedConversionType = false;
-                                    ((AccessibilityViewModel)pages[3]).SelectedConversionType = false;
-                                    ((DaisyViewModel)pages[4]).SelectedConversionType = false;
+                                    pages[0].SelectedConversionType = true;
+                                    pages[1].SelectedConversionType = false;
+                                    pages[2].SelectedConversionType = false;
+                                    pages[3].SelectedConversionType = false;
+                                    pages[4].SelectedConversionType = false;
                                     break;
                             }
                             // selectedConversion is a valid index here because FindIndex returned
@@ -215,9 +215,9 @@ namespace SyvoDor.Widget
                         selectedConversion = pages.FindIndex(x => x.Name == _userSettings.DefaultConversionType);
                         if (selectedConversion == -1)
                         {
-                            ((Mp3ViewModel)pages[0]).SelectedConversionType = true;
-                            ((BrailleViewModel)pages[1]).SelectedConversionType = false;
-                            ((EbookViewModel)pages[2]).SelectedConversionType = false;
+                            pages[0].SelectedConversionType = true;
+                            pages[1].SelectedConversionType = false;
+                            pages[2].SelectedConversionType = false;
                             dataContext.CurrentPageViewModel = pages[0];
                         }
                         else
@@ -225,24 +225,24 @@ namespace SyvoDor.Widget
                             switch (selectedConversion)
                             {
                                 case 0:
-                                    ((Mp3ViewModel)pages[0]).SelectedConversionType = true;
-                                    ((BrailleViewModel)pages[1]).SelectedConversionType = false;
-                                    ((EbookViewModel)pages[2]).SelectedConversionType = false;
+                                    pages[0].SelectedConversionType = true;
+                                    pages[1].SelectedConversionType = false;
+                                    pages[2].SelectedConversionType = false;
                                     break;
                                 case 1:
-                                    ((Mp3ViewModel)pages[0]).SelectedConversionType = false;
-                                    ((BrailleViewModel)pages[1]).SelectedConversionType = true;
-                                    ((EbookViewModel)pages[2]).SelectedConversionType = false;
+                                    pages[0].SelectedConversionType = false;
+                                    pages[1].SelectedConversionType = true;
+                                    pages[2].SelectedConversionType = false;
                                     break;
                                 case 2:
-                                    ((Mp3ViewModel)pages[0]).SelectedConversionType = false;
-                                    ((BrailleViewModel)pages[1]).SelectedConversionType = false;
-                                    ((EbookViewModel)pages[2]).SelectedConversionType = true;
+                                    pages[0].SelectedConversionType = false;
+                                    pages[1].SelectedConversionType = false;
+                                    pages[2].SelectedConversionType = true;
                                     break;
                                 default:
-                                    ((Mp3ViewModel)pages[0]).SelectedConversionType = true;
-                                    ((BrailleViewModel)pages[1]).SelectedConversionType = false;
-                                    ((EbookViewModel)pages[2]).SelectedConversionType = false;
+                                    pages[0].SelectedConversionType = true;
+                                    pages[1].SelectedConversionType = false;
+                                    pages[2].SelectedConversionType = false;
                                     break;
                             }
                             dataContext.CurrentPageViewModel = pages[selectedConversion];
@@ -271,9 +271,9 @@ namespace SyvoDor.Widget
 
                         if (selectedConversion == -1)
                         {
-                            ((Mp3ViewModel)pages[0]).SelectedConversionType = true;
-                            ((BrailleViewModel)pages[1]).SelectedConversionType = false;
-                            ((EbookViewModel)pages[2]).SelectedConversionType = false;
+                            pages[0].SelectedConversionType = true;
+                            pages[1].SelectedConversionType = false;
+                            pages[2].SelectedConversionType = false;
                             dataContext.CurrentPageViewModel = pages[0];
                         }
                         else
@@ -281,24 +281,24 @@ namespace SyvoDor.Widget
                             switch (selectedConversion)
                             {
                                 case 0:
-                                    ((Mp3ViewModel)pages[0]).SelectedConversionType = true;
-                                    ((BrailleViewModel)pages[1]).SelectedConversionType = false;
-                                    ((EbookViewModel)pages[2]).SelectedConversionType = false;
+                                    pages[0].SelectedConversionType = true;
+                                    pages[1].SelectedConversionType = false;
+                                    pages[2].SelectedConversionType = false;
                                     break;
                                 case 1:
-                                    ((Mp3ViewModel)pages[0]).SelectedConversionType = false;
-                                    ((BrailleViewModel)pages[1]).SelectedConversionType = true;
-                                    ((EbookViewModel)pages[2]).SelectedConversionType = false;
+                                    pages[0].SelectedConversionType = false;
+                                    pages[1].SelectedConversionType = true;
+                                    pages[2].SelectedConversionType = false;
                                     break;
                                 case 2:
-                                    ((Mp3ViewModel)pages[0]).SelectedConversionType = false;
-                                    ((BrailleViewModel)pages[1]).SelectedConversionType = false;
-                                    ((EbookViewModel)pages[2]).SelectedConversionType = true;
+                                    pages[0].SelectedConversionType = false;
+                                    pages[1].SelectedConversionType = false;
+                                    pages[2].SelectedConversionType = true;
                                     break;
                                 default:
-                                    ((Mp3ViewModel)pages[0]).SelectedConversionType = true;
-                                    ((BrailleViewModel)pages[1]).SelectedConversionType = false;
-                                    ((EbookViewModel)pages[2]).SelectedConversionType = false;
+                                    pages[0].SelectedConversionType = true;
+                                    pages[1].SelectedConversionType = false;
+                                    pages[2].SelectedConversionType = false;
                                     break;
                             }
                             dataContext.CurrentPageViewModel = pages[selectedConversion];
@@ -354,10 +354,10 @@ namespace SyvoDor.Widget
 
                         if (selectedConversion == -1)
                         {
-                            ((Mp3ViewModel)pages[0]).SelectedConversionType = true;
-                            ((BrailleViewModel)pages[1]).SelectedConversionType = false;
-                            ((EbookViewModel)pages[2]).SelectedConversionType = false;
-                            ((AccessibilityViewModel)pages[3]).SelectedConversionType = false;
+                            pages[0].SelectedConversionType = true;
+                            pages[1].SelectedConversionType = false;
+                            pages[2].SelectedConversionType = false;
+                            pages[3].SelectedConversionType = false;
                             dataContext.CurrentPageViewModel = pages[0];
                         }
                         else
@@ -365,34 +365,34 @@ namespace SyvoDor.Widget
                             switch (selectedConversion)
                             {
                                 case 0:
-                                    ((Mp3ViewModel)pages[0]).SelectedConversionType = true;
-                                    ((BrailleViewModel)pages[1]).SelectedConversionType = false;
-                                    ((EbookViewModel)pages[2]).SelectedConversionType = false;
-                                    ((AccessibilityViewModel)pages[3]).SelectedConversionType = false;
+                                    pages[0].SelectedConversionType = true;
+                                    pages[1].SelectedConversionType = false;
+                                    pages[2].SelectedConversionType = false;
+                                    pages[3].SelectedConversionType = false;
                                     break;
                                 case 1:
-                                    ((Mp3ViewModel)pages[0]).SelectedConversionType = false;
-                                    ((BrailleViewModel)pages[1]).SelectedConversionType = true;
-                                    ((EbookViewModel)pages[2]).SelectedConversionType = false;
-                                    ((AccessibilityViewModel)pages[3]).SelectedConversionType = false;
+                                    pages[0].SelectedConversionType = false;
+                                    pages[1].SelectedConversionType = true;
+                                    pages[2].SelectedConversionType = false;
+                                    pages[3].SelectedConversionType = false;
                                     break;
                                 case 2:
-                                    ((Mp3ViewModel)pages[0]).SelectedConversionType = false;
-                                    ((BrailleViewModel)pages[1]).SelectedConversionType = false;
-                                    ((EbookViewModel)pages[2]).SelectedConversionType = true;
-                                    ((AccessibilityViewModel)pages[3]).SelectedConversionType = false;
+                                    pages[0].SelectedConversionType = false;
+                                    pages[1].SelectedConversionType = false;
+                                    pages[2].SelectedConversionType = true;
+                                    pages[3].SelectedConversionType = false;
                                     break;
                                 case 3:
-                                    ((Mp3ViewModel)pages[0]).SelectedConversionType = false;
-                                    ((BrailleViewModel)pages[1]).SelectedConversionType = false;
-                                    ((EbookViewModel)pages[2]).SelectedConversionType = false;
-                                    ((AccessibilityViewModel)pages[3]).SelectedConversionType = true;
+                                    pages[0].SelectedConversionType = false;
+                                    pages[1].SelectedConversionType = false;
+                                    pages[2].SelectedConversionType = false;
+                                    pages[3].SelectedConversionType = true;
                                     break;
                                 default:
-                                    ((Mp3ViewModel)pages[0]).SelectedConversionType = true;
-                                    ((BrailleViewModel)pages[1]).SelectedConversionType = false;
-                                    ((EbookViewModel)pages[2]).SelectedConversionType = false;
-                                    ((AccessibilityViewModel)pages[3]).SelectedConversionType = false;
+                                    pages[0].SelectedConversionType = true;
+                                    pages[1].SelectedConversionType = false;
+                                    pages[2].SelectedConversionType = false;
+                                    pages[3].SelectedConversionType = false;
                                     break;
                             }
                             dataContext.CurrentPageViewModel = pages[selectedConversion];
@@ -420,17 +420,17 @@ namespace SyvoDor.Widget
                         selectedConversion = pages.FindIndex(x => x.Name == _userSettings.DefaultConversionType);
                         if (selectedConversion == -1)
                         {
-                            ((AccessibilityViewModel)pages[0]).SelectedConversionType = true;
+                            pages[0].SelectedConversionType = true;
                             dataContext.CurrentPageViewModel = pages[0];
                         }
                         else if (selectedConversion == 0)
                         {
-                            ((AccessibilityViewModel)pages[0]).SelectedConversionType = true;
+                            pages[0].SelectedConversionType = true;
                             dataContext.CurrentPageViewModel = pages[selectedConversion];
                         }
                         else
                         {
-                            ((AccessibilityViewModel)pages[0]).SelectedConversionType = false;
+                            pages[0].SelectedConversionType = false;
                             dataContext.CurrentPageViewModel = pages[selectedConversion];
                         }
 
@@ -467,11 +467,11 @@ namespace SyvoDor.Widget
                         selectedConversion = pages.FindIndex(x => x.Name == _userSettings.DefaultConversionType);
                         if (selectedConversion == -1)
                         {
-                            ((Mp3ViewModel)pages[0]).SelectedConversionType = true;
-                            ((BrailleViewModel)pages[1]).SelectedConversionType = false;
-                            ((EbookViewModel)pages[2]).SelectedConversionType = false;
-                            ((AccessibilityViewModel)pages[3]).SelectedConversionType = false;
-                            ((DaisyViewModel)pages[4]).SelectedConversionType = false;
+                            pages[0].SelectedConversionType = true;
+                            pages[1].SelectedConversionType = false;
+                            pages[2].SelectedConversionType = false;
+                            pages[3].SelectedConversionType = false;
+                            pages[4].SelectedConversionType = false;
                             dataContext.CurrentPageViewModel = pages[0];
                         }
                         else
@@ -479,46 +479,46 @@ namespace SyvoDor.Widget
                             switch (selectedConversion)
                             {
                                 case 0:
-                                    ((Mp3ViewModel)pages[0]).SelectedConversionType = true;
-                                    ((BrailleViewModel)pages[1]).SelectedConversionType = false;
-                                    ((EbookViewModel)pages[2]).SelectedConversionType = false;
-                                    ((AccessibilityViewModel)pages[3]).SelectedConversionType = false;
-                                    ((DaisyViewModel)pages[4]).SelectedConversionType = false;
+                                    pages[0].SelectedConversionType = true;
+                                    pages[1].SelectedConversionType = false;
+                                    pages[2].SelectedConversionType = false;
+                                    pages[3].SelectedConversionType = false;
+                                    pages[4].SelectedConversionType = false;
                                     break;
                                 case 1:
-                                    ((Mp3ViewModel)pages[0]).SelectedConversionType = false;
-                                    ((BrailleViewModel)pages[1]).SelectedConversionType = true;
-                                    ((EbookViewModel)pages[2]).SelectedConversionType = false;
-                                    ((AccessibilityViewModel)pages[3]).SelectedConversionType = false;
-                                    ((DaisyViewModel)pages[4]).SelectedConversionType = false;
+                                    pages[0].SelectedConversionType = false;
+                                    pages[1].SelectedConversionType = true;
+                                    pages[2].SelectedConversionType = false;
+                                    pages[3].SelectedConversionType = false;
+                                    pages[4].SelectedConversionType = false;
                                     break;
                                 case 2:
-                                    ((Mp3ViewModel)pages[0]).SelectedConversionType = false;
-                                    ((BrailleViewModel)pages[1]).SelectedConversionType = false;
-                                    ((EbookViewModel)pages[2]).SelectedConversionType = true;
-                                    ((AccessibilityViewModel)pages[3]).SelectedConversionType = false;
-                                    ((DaisyViewModel)pages[4]).SelectedConversionType = false;
+                                    pages[0].SelectedConversionType = false;
+                                    pages[1].SelectedConversionType = false;
+                                    pages[2].SelectedConversionType = true;
+                                    pages[3].SelectedConversionType = false;
+                                    pages[4].SelectedConversionType = false;
                                     break;
                                 case 3:
-                                    ((Mp3ViewModel)pages[0]).SelectedConversionType = false;
-                                    ((BrailleViewModel)pages[1]).SelectedConversionType = false;
-                                    ((EbookViewModel)pages[2]).SelectedConversionType = false;
-                                    ((AccessibilityViewModel)pages[3]).SelectedConversionType = true;
-                                    ((DaisyViewModel)pages[4]).SelectedConversionType = false;
+                                    pages[0].SelectedConversionType = false;
+                                    pages[1].SelectedConversionType = false;
+                                    pages[2].SelectedConversionType = false;
+                                    pages[3].SelectedConversionType = true;
+                                    pages[4].SelectedConversionType = false;
                                     break;
                                 case 4:
-                                    ((Mp3ViewModel)pages[0]).SelectedConversionType = false;
-                                    ((BrailleViewModel)pages[1]).SelectedConversionType = false;
-                                    ((EbookViewModel)pages[2]).SelectedConversionType = false;
-                                    ((AccessibilityViewModel)pages[3]).SelectedConversionType = false;
-                                    ((DaisyViewModel)pages[4]).SelectedConversionType = true;
+                                    pages[0].SelectedConversionType = false;
+                                    pages[1].SelectedConversionType = false;
+                                    pages[2].SelectedConversionType = false;
+                                    pages[3].SelectedConversionType = false;
+                                    pages[4].SelectedConversionType = true;
                                     break;
                                 default:
-                                    ((Mp3ViewModel)pages[0]).SelectedConversionType = true;
-                                    ((BrailleViewModel)pages[1]).SelectedConversionType = false;
-                                    ((EbookViewModel)pages[2]).SelectedConversionType = false;
-                                    ((AccessibilityViewModel)pages[3]).SelectedConversionType = false;
-                                    ((DaisyViewModel)pages[4]).SelectedConversionType = false;
+                                    pages[0].SelectedConversionType = true;
+                                    pages[1].SelectedConversionType = false;
+                                    pages[2].SelectedConversionType = false;
+                                    pages[3].SelectedConversionType = false;
+                                    pages[4].SelectedConversionType = false;
                                     break;
                             }
                             dataContext.CurrentPageViewModel = pages[selectedConversion];
@@ -564,8 +564,8 @@ namespace SyvoDor.Widget
                         selectedConversion = pages.FindIndex(x => x.Name == _userSettings.DefaultConversionType);
                         if (selectedConversion == -1)
                         {
-                            ((EbookViewModel)pages[0]).SelectedConversionType = true;
-                            ((AccessibilityViewModel)pages[1]).SelectedConversionType = false;
+                            pages[0].SelectedConversionType = true;
+                            pages[1].SelectedConversionType = false;
                             dataContext.CurrentPageViewModel = pages[0];
                         }
                         else
@@ -573,16 +573,16 @@ namespace SyvoDor.Widget
                             switch (selectedConversion)
                             {
                                 case 0:
-                                    ((EbookViewModel)pages[0]).SelectedConversionType = true;
-                                    ((AccessibilityViewModel)pages[1]).SelectedConversionType = false;
+                                    pages[0].SelectedConversionType = true;
+                                    pages[1].SelectedConversionType = false;
                                     break;
                                 case 1:
-                                    ((EbookViewModel)pages[0]).SelectedConversionType = false;
-                                    ((AccessibilityViewModel)pages[1]).SelectedConversionType = true;
+                                    pages[0].SelectedConversionType = false;
+                                    pages[1].SelectedConversionType = true;
                                     break;
                                 default:
-                                    ((EbookViewModel)pages[0]).SelectedConversionType = false;
-                                    ((AccessibilityViewModel)pages[1]).SelectedConversionType = false;
+                                    pages[0].SelectedConversionType = false;
+                                    pages[1].SelectedConversionType = false;
                                     break;
                             }
                             dataContext.CurrentPageViewModel = pages[selectedConversion];
@@ -632,11 +632,11 @@ namespace SyvoDor.Widget
 
                         if (selectedConversion == -1)
                         {
-                            ((Mp3ViewModel)pages[0]).SelectedConversionType = true;
-                            ((BrailleViewModel)pages[1]).SelectedConversionType = false;
-                            ((EbookViewModel)pages[2]).SelectedConversionType = false;
-                            ((AccessibilityViewModel)pages[3]).SelectedConversionType = false;
-                            ((DaisyViewModel)pages[4]).SelectedConversionType = false;
+                            pages[0].SelectedConversionType = true;
+                            pages[1].SelectedConversionType = false;
+                            pages[2].SelectedConversionType = false;
+                            pages[3].SelectedConversionType = false;
+                            pages[4].SelectedConversionType = false;
                             dataContext.CurrentPageViewModel = pages[0];
                         }
                         else
@@ -644,46 +644,46 @@ namespace SyvoDor.Widget
                             switch (selectedConversion)
                             {
                                 case 0:
-                                    ((Mp3ViewModel)pages[0]).SelectedConversionType = true;
-                                    ((BrailleViewModel)pages[1]).SelectedConversionType = false;
-                                    ((EbookViewModel)pages[2]).SelectedConversionType = false;
-                                    ((AccessibilityViewModel)pages[3]).SelectedConversionType = false;
-                                    ((DaisyViewModel)pages[4]).SelectedConversionType = false;
+                                    pages[0].SelectedConversionType = true;
+                                    pages[1].SelectedConversionType = false;
+                                    pages[2].SelectedConversionType = false;
+                                    pages[3].SelectedConversionType = false;
+                                    pages[4].SelectedConversionType = false;
                                     break;
                                 case 1:
-                                    ((Mp3ViewModel)pages[0]).SelectedConversionType = false;
-                                    ((BrailleViewModel)pages[1]).SelectedConversionType = true;
-                                    ((EbookViewModel)pages[2]).SelectedConversionType = false;
-                                    ((AccessibilityViewModel)pages[3]).SelectedConversionType = false;
-                                    ((DaisyViewModel)pages[4]).SelectedConversionType = false;
+                                    pages[0].SelectedConversionType = false;
+                                    pages[1].SelectedConversionType = true;
+                                    pages[2].SelectedConversionType = false;
+                                    pages[3].SelectedConversionType = false;
+                                    pages[4].SelectedConversionType = false;
                                     break;
                                 case 2:
-                                    ((Mp3ViewModel)pages[0]).SelectedConversionType = false;
-                                    ((BrailleViewModel)pages[1]).SelectedConversionType = false;
-                                    ((EbookViewModel)pages[2]).SelectedConversionType = true;
-                                    ((AccessibilityViewModel)pages[3]).SelectedConversionType = false;
-                                    ((DaisyViewModel)pages[4]).SelectedConversionType = false;
+                                    pages[0].SelectedConversionType = false;
+                                    pages[1].SelectedConversionType = false;
+                                    pages[2].SelectedConversionType = true;
+                                    pages[3].SelectedConversionType = false;
+                                    pages[4].SelectedConversionType = false;
                                     break;
                                 case 3:
-                                    ((Mp3ViewModel)pages[0]).SelectedConversionType = false;
-                                    ((BrailleViewModel)pages[1]).SelectedConversionType = false;
-                                    ((EbookViewModel)pages[2]).SelectedConversionType = false;
-                                    ((AccessibilityViewModel)pages[3]).SelectedConversionType = true;
-                                    ((DaisyViewModel)pages[4]).SelectedConversionType = false;
+                                    pages[0].SelectedConversionType = false;
+                                    pages[1].SelectedConversionType = false;
+                                    pages[2].SelectedConversionType = false;
+                                    pages[3].SelectedConversionType = true;
+                                    pages[4].SelectedConversionType = false;
                                     break;
                                 case 4:
-                                    ((Mp3ViewModel)pages[0]).SelectedConversionType = false;
-                                    ((BrailleViewModel)pages[1]).SelectedConversionType = false;
-                                    ((EbookViewModel)pages[2]).SelectedConversionType = false;
-                                    ((AccessibilityViewModel)pages[3]).SelectedConversionType = false;
-                                    ((DaisyViewModel)pages[4]).SelectedConversionType = true;
+                                    pages[0].SelectedConversionType = false;
+                                    pages[1].SelectedConversionType = false;
+                                    pages[2].SelectedConversionType = false;
+                                    pages[3].SelectedConversionType = false;
+                                    pages[4].SelectedConversionType = true;
                                     break;
                                 default:
-                                    ((Mp3ViewModel)pages[0]).SelectedConversionType = true;
-                                    ((BrailleViewModel)pages[1]).SelectedConversionType = false;
-                                    ((EbookViewModel)pages[2]).SelectedConversionType = false;
-                                    ((AccessibilityViewModel)pages[3]).SelectedConversionType = false;
-                                    ((DaisyViewModel)pages[4]).SelectedConversionType = false;
+                                    pages[0].SelectedConversionType = true;
+                                    pages[1].SelectedConversionType = false;
+                                    pages[2].SelectedConversionType = false;
+                                    pages[3].SelectedConversionType = false;
+                                    pages[4].SelectedConversionType = false;
                                     break;
                             }
                             dataContext.CurrentPageViewModel = pages[selectedConversion];
@@ -734,11 +734,11 @@ namespace SyvoDor.Widget
                         selectedConversion = pages.FindIndex(x => x.Name == _userSettings.DefaultConversionType);
                         if (selectedConversion == -1)
                         {
-                            ((Mp3ViewModel)pages[0]).SelectedConversionType = true;
-                            ((BrailleViewModel)pages[1]).SelectedConversionType = false;
-                            ((EbookViewModel)pages[2]).SelectedConversionType = false;
-                            ((AccessibilityViewModel)pages[3]).SelectedConversionType = false;
-                            ((DaisyViewModel)pages[4]).SelectedConversionType = false;
+                            pages[0].SelectedConversionType = true;
+                            pages[1].SelectedConversionType = false;
+                            pages[2].SelectedConversionType = false;
+                            pages[3].SelectedConversionType = false;
+                            pages[4].SelectedConversionType = false;
                             dataContext.CurrentPageViewModel = pages[0];
                         }
                         else
@@ -746,46 +746,46 @@ namespace SyvoDor.Widget
                             switch (selectedConversion)
                             {
                                 case 0:
-                                    ((Mp3ViewModel)pages[0]).SelectedConversionType = true;
-                                    ((BrailleViewModel)pages[1]).SelectedConversionType = false;
-                                    ((EbookViewModel)pages[2]).SelectedConversionType = false;
-                                    ((AccessibilityViewModel)pages[3]).SelectedConversionType = false;
-                                    ((DaisyViewModel)pages[4]).SelectedConversionType = false;
+                                    pages[0].SelectedConversionType = true;
+                                    pages[1].SelectedConversionType = false;
+                                    pages[2].SelectedConversionType = false;
+                                    pages[3].SelectedConversionType = false;
+                                    pages[4].SelectedConversionType = false;
                                     break;
                                 case 1:
-                                    ((Mp3ViewModel)pages[0]).SelectedConversionType = false;
-                                    ((BrailleViewModel)pages[1]).SelectedConversionType = true;
-                                    ((EbookViewModel)pages[2]).SelectedConversionType = false;
-                                    ((AccessibilityViewModel)pages[3]).SelectedConversionType = false;
-                                    ((DaisyViewModel)pages[4]).SelectedConversionType = false;
+                                    pages[0].SelectedConversionType = false;
+                                    pages[1].SelectedConversionType = true;
+                                    pages[2].SelectedConversionType = false;
+                                    pages[3].SelectedConversionType = false;
+                                    pages[4].SelectedConversionType = false;
                                     break;
                                 case 2:
-                                    ((Mp3ViewModel)pages[0]).SelectedConversionType = false;
-                                    ((BrailleViewModel)pages[1]).SelectedConversionType = false;
-                                    ((EbookViewModel)pages[2]).SelectedConversionType = true;
-                                    ((AccessibilityViewModel)pages[3]).SelectedConversionType = false;
-                                    ((DaisyViewModel)pages[4]).SelectedConversionType = false;
+                                    pages[0].SelectedConversionType = false;
+                                    pages[1].SelectedConversionType = false;
+                                    pages[2].SelectedConversionType = true;
+                                    pages[3].SelectedConversionType = false;
+                                    pages[4].SelectedConversionType = false;
                                     break;
                                 case 3:
-                                    ((Mp3ViewModel)pages[0]).SelectedConversionType = false;
-                                    ((BrailleViewModel)pages[1]).SelectedConversionType = false;
-                                    ((EbookViewModel)pages[2]).SelectedConversionType = false;
-                                    ((AccessibilityViewModel)pages[3]).SelectedConversionType = true;
-                                    ((DaisyViewModel)pages[4]).SelectedConversionType = false;
+                                    pages[0].SelectedConversionType = false;
+                                    pages[1].SelectedConversionType = false;
+                                    pages[2].SelectedConversionType = false;
+                                    pages[3].SelectedConversionType = true;
+                                    pages[4].SelectedConversionType = false;
                                     break;
                                 case 4:
-                                    ((Mp3ViewModel)pages[0]).SelectedConversionType = false;
-                                    ((BrailleViewModel)pages[1]).SelectedConversionType = false;
-                                    ((EbookViewModel)pages[2]).SelectedConversionType = false;
-                                    ((AccessibilityViewModel)pages[3]).SelectedConversionType = false;
-                                    ((DaisyViewModel)pages[4]).SelectedConversionType = true;
+                                    pages[0].SelectedConversionType = false;
+                                    pages[1].SelectedConversionType = false;
+                                    pages[2].SelectedConversionType = false;
+                                    pages[3].SelectedConversionType = false;
+                                    pages[4].SelectedConversionType = true;
                                     break;
                                 default:
-                                    ((Mp3ViewModel)pages[0]).SelectedConversionType = true;
-                                    ((BrailleViewModel)pages[1]).SelectedConversionType = false;
-                                    ((EbookViewModel)pages[2]).SelectedConversionType = false;
-                                    ((AccessibilityViewModel)pages[3]).SelectedConversionType = false;
-                                    ((DaisyViewModel)pages[4]).SelectedConversionType = false;
+                                    pages[0].SelectedConversionType = true;
+                                    pages[1].SelectedConversionType = false;
+                                    pages[2].SelectedConversionType = false;
+                                    pages[3].SelectedConversionType = false;
+                                    pages[4].SelectedConversionType = false;
                                     break;
                             }
                             dataContext.CurrentPageViewModel = pages[selectedConversion];

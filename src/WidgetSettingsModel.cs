@@ -28,9 +28,8 @@ namespace SyvoDor.Widget
         /// </summary>
         public WidgetSettingsModel()
         {
-            // The order in which the pages are added matters. InitializePageRadioButtons casts by
-            // index: 0 Audio, 1 Braille, 2 E-book, 3 Accessibility, 4 DAISY. Reordering these
-            // additions throws InvalidCastException.
+            // The order in which the pages are added matters. InitializePageRadioButtons selects by
+            // index: 0 Audio, 1 Braille, 2 E-book, 3 Accessibility, 4 DAISY, and falls back to 0.
             _userSettings = WidgetUserSettings.GetInstance;
             // Add audio page view model.
             PageViewModels.Add(new Mp3ViewModel());
@@ -66,48 +65,48 @@ namespace SyvoDor.Widget
             switch (index)
             {
                 case 0:
-                    ((Mp3ViewModel)PageViewModels[0]).SelectedConversionType = true;
-                    ((BrailleViewModel)PageViewModels[1]).SelectedConversionType = false;
-                    ((EbookViewModel)PageViewModels[2]).SelectedConversionType = false;
-                    ((AccessibilityViewModel)PageViewModels[3]).SelectedConversionType = false;
-                    ((DaisyViewModel)PageViewModels[4]).SelectedConversionType = false;
+                    PageViewModels[0].SelectedConversionType = true;
+                    PageViewModels[1].SelectedConversionType = false;
+                    PageViewModels[2].SelectedConversionType = false;
+                    PageViewModels[3].SelectedConversionType = false;
+                    PageViewModels[4].SelectedConversionType = false;
                     break;
                 case 1:
-                    ((Mp3ViewModel)PageViewModels[0]).SelectedConversionType = false;
-                    ((BrailleViewModel)PageViewModels[1]).SelectedConversionType = true;
-                    ((EbookViewModel)PageViewModels[2]).SelectedConversionType = false;
-                    ((AccessibilityViewModel)PageViewModels[3]).SelectedConversionType = false;
-                    ((DaisyViewModel)PageViewModels[4]).SelectedConversionType = false;
+                    PageViewModels[0].SelectedConversionType = false;
+                    PageViewModels[1].SelectedConversionType = true;
+                    PageViewModels[2].SelectedConversionType = false;
+                    PageViewModels[3].SelectedConversionType = false;
+                    PageViewModels[4].SelectedConversionType = false;
                     break;
                 case 2:
-                    ((Mp3ViewModel)PageViewModels[0]).SelectedConversionType = false;
-                    ((BrailleViewModel)PageViewModels[1]).SelectedConversionType = false;
-                    ((EbookViewModel)PageViewModels[2]).SelectedConversionType = true;
-                    ((AccessibilityViewModel)PageViewModels[3]).SelectedConversionType = false;
-                    ((DaisyViewModel)PageViewModels[4]).SelectedConversionType = false;
+                    PageViewModels[0].SelectedConversionType = false;
+                    PageViewModels[1].SelectedConversionType = false;
+                    PageViewModels[2].SelectedConversionType = true;
+                    PageViewModels[3].SelectedConversionType = false;
+                    PageViewModels[4].SelectedConversionType = false;
                     break;
                 case 3:
-                    ((Mp3ViewModel)PageViewModels[0]).SelectedConversionType = false;
-                    ((BrailleViewModel)PageViewModels[1]).SelectedConversionType = false;
-                    ((EbookViewModel)PageViewModels[2]).SelectedConversionType = false;
-                    ((AccessibilityViewModel)PageViewModels[3]).SelectedConversionType = true;
-                    ((DaisyViewModel)PageViewModels[4]).SelectedConversionType = false;
+                    PageViewModels[0].SelectedConversionType = false;
+                    PageViewModels[1].SelectedConversionType = false;
+                    PageViewModels[2].SelectedConversionType = false;
+                    PageViewModels[3].SelectedConversionType = true;
+                    PageViewModels[4].SelectedConversionType = false;
                     break;
                 case 4:
-                    ((Mp3ViewModel)PageViewModels[0]).SelectedConversionType = false;
-                    ((BrailleViewModel)PageViewModels[1]).SelectedConversionType = false;
-                    ((EbookViewModel)PageViewModels[2]).SelectedConversionType = false;
-                    ((AccessibilityViewModel)PageViewModels[3]).SelectedConversionType = false;
-                    ((DaisyViewModel)PageViewModels[4]).SelectedConversionType = true;
+                    PageViewModels[0].SelectedConversionType = false;
+                    PageViewModels[1].SelectedConversionType = false;
+                    PageViewModels[2].SelectedConversionType = false;
+                    PageViewModels[3].SelectedConversionType = false;
+                    PageViewModels[4].SelectedConversionType = true;
                     break;
                 // An unknown or missing default conversion type falls back to the Audio page.
                 // Index is reset to 0 so the caller never indexes the list with -1.
                 default:
-                    ((Mp3ViewModel)PageViewModels[0]).SelectedConversionType = true;
-                    ((BrailleViewModel)PageViewModels[1]).SelectedConversionType = false;
-                    ((EbookViewModel)PageViewModels[2]).SelectedConversionType = false;
-                    ((AccessibilityViewModel)PageViewModels[3]).SelectedConversionType = false;
-                    ((DaisyViewModel)PageViewModels[4]).SelectedConversionType = false;
+                    PageViewModels[0].SelectedConversionType = true;
+                    PageViewModels[1].SelectedConversionType = false;
+                    PageViewModels[2].SelectedConversionType = false;
+                    PageViewModels[3].SelectedConversionType = false;
+                    PageViewModels[4].SelectedConversionType = false;
                     index = 0;
                     break;
 
