@@ -339,27 +339,27 @@ namespace SyvoDor.Widget
                                         {
                                             // Takes the last URL segment. For example,
                                             // ".../files/abc.pdf" gives "abc.pdf".
-                                            var fileienfo = url.Substring(url.LastIndexOf("/") + 1);
-                                            var lstfile = fileienfo.Split('.');
+                                            var resultFileName = url.Substring(url.LastIndexOf("/") + 1);
+                                            var resultFileNameParts = resultFileName.Split('.');
                                             // If the name without its extension is a unique-name
                                             // key, the user's chosen name is shown with the
                                             // server's extension. Otherwise the server name is
                                             // kept.
-                                            var displayFileName = syvoDorDTO.CustomFileNamesMapping.ContainsKey(Path.GetFileNameWithoutExtension(fileienfo)) ? syvoDorDTO.CustomFileNamesMapping[Path.GetFileNameWithoutExtension(fileienfo)] + Path.GetExtension(fileienfo) : fileienfo;
+                                            var displayFileName = syvoDorDTO.CustomFileNamesMapping.ContainsKey(Path.GetFileNameWithoutExtension(resultFileName)) ? syvoDorDTO.CustomFileNamesMapping[Path.GetFileNameWithoutExtension(resultFileName)] + Path.GetExtension(resultFileName) : resultFileName;
                                             var fileNameWithoutExtension = Path.GetFileNameWithoutExtension(displayFileName);
                                             var fileNameExtension = Path.GetExtension(displayFileName);
                                             // A timestamp is added so repeated conversions do not
                                             // overwrite each other. The result looks like "name
                                             // yyyy MM dd HHmm ss.ext".
-                                            var myNow = DateTime.Now.ToString("yyyy MM dd HHmm ss");
-                                            var actFileName = fileNameWithoutExtension + " " + myNow + fileNameExtension;
+                                            var timestamp = DateTime.Now.ToString("yyyy MM dd HHmm ss");
+                                            var actFileName = fileNameWithoutExtension + " " + timestamp + fileNameExtension;
                                             // Download is synchronous and writes into
                                             // SaveResultFilePath. That folder must already exist.
                                             webclient.DownloadFile(url, Path.Combine(syvoDorDTO.SaveResultFilePath, actFileName));
                                             // The key is the text before the first dot, which
                                             // LocationUri_Click looks up as a UniqueName. A
                                             // later download of the same file replaces it.
-                                            fileValuePairs[lstfile[0]] = actFileName;
+                                            fileValuePairs[resultFileNameParts[0]] = actFileName;
                                         }
                                     }
                                 }
@@ -447,7 +447,7 @@ namespace SyvoDor.Widget
         /// </summary>
         private void DropBox_Drop(object sender, DragEventArgs e)
         {
-            var legitDactoList = new List<SyvoDorDTO>();
+            var legitDTOList = new List<SyvoDorDTO>();
             try
             {
                 // Check if the dragged items would form a valid file to be dropped into the ContentControl  
@@ -498,8 +498,7 @@ namespace SyvoDor.Widget
                             for (int i = 0; i < selectedFiles.Length; i++)
                             {
                                 var isOpenComparerFile = false;
-                                var syvoDorDTO = new SyvoDorDTO();
-                                syvoDorDTO = SyvoDor.Common.Helper.GetSyvoDorDTO(selectedFiles[i]);
+                                var syvoDorDTO = SyvoDor.Common.Helper.GetSyvoDorDTO(selectedFiles[i]);
                                 // Mapping keys are lowercase file names without extension. A file
                                 // with no entry gives a default pair with a null Key and Value.
                                 var item = syvoDorDTO.CustomFileNamesMapping.ContainsKey(Path.GetFileNameWithoutExtension(selectedFiles[i].ToLower())) ? syvoDorDTO.CustomFileNamesMapping.First(x => x.Key == Path.GetFileNameWithoutExtension(selectedFiles[i].ToLower())) : new KeyValuePair<string, string>();
@@ -509,9 +508,9 @@ namespace SyvoDor.Widget
                                 if (syvoDorDTO.DeliveryMethod == "open" && string.IsNullOrWhiteSpace(item.Value))
                                 {
                                     isOpenComparerFile = true;
-                                    var ops = new FileNameMapping(selectedFiles[i].ToLower(), selectedFiles, true);
-                                    ops.PositionLeftTop(Left, Top);
-                                    ops.ShowDialog();
+                                    var fileNameMapping = new FileNameMapping(selectedFiles[i].ToLower(), selectedFiles, true);
+                                    fileNameMapping.PositionLeftTop(Left, Top);
+                                    fileNameMapping.ShowDialog();
 
                                     item = syvoDorDTO.CustomFileNamesMapping.ContainsKey(Path.GetFileNameWithoutExtension(selectedFiles[i].ToLower())) ? syvoDorDTO.CustomFileNamesMapping.First(x => x.Key == Path.GetFileNameWithoutExtension(selectedFiles[i].ToLower())) : new KeyValuePair<string, string>();
                                 }
@@ -527,7 +526,7 @@ namespace SyvoDor.Widget
                                     return;
                                 }
 
-                                legitDactoList.Add(syvoDorDTO);
+                                legitDTOList.Add(syvoDorDTO);
                             }
 
                             // Holding Alt while dropping skips the DocumentTransformer window and
@@ -535,25 +534,25 @@ namespace SyvoDor.Widget
                             var hasAlt = Keyboard.IsKeyDown(Key.LeftAlt) || Keyboard.IsKeyDown(Key.RightAlt);
                             if (hasAlt)
                             {
-                                for (int i = 0; i < legitDactoList.Count; i++)
+                                for (int i = 0; i < legitDTOList.Count; i++)
                                 {
                                     // The extension comes from the last DTO. This holds only
                                     // because DoHaveSameExtesions was already checked.
                                     string fileName = filenames[i] + "." + extension;
                                     FileDetailsObservable.Insert(0, new FileDetails { UniqueName = uniquenames[i], FileName = fileName, Status = "Processing Ѻ", Color = "Black" });
                                 }
-                                UploadFilesAlt(legitDactoList);
+                                UploadFilesAlt(legitDTOList);
                                 this.Focus();
                             }
                             else
                             {
-                                var fDteails = new List<FileDetails>();
-                                for (int i = 0; i < legitDactoList.Count; i++)
+                                var fileDetailsList = new List<FileDetails>();
+                                for (int i = 0; i < legitDTOList.Count; i++)
                                 {
                                     string fileName = filenames[i] + "." + extension;
-                                    fDteails.Add(new FileDetails { UniqueName = uniquenames[i], FileName = fileName, Status = "Processing Ѻ", Color = "Black" });
+                                    fileDetailsList.Add(new FileDetails { UniqueName = uniquenames[i], FileName = fileName, Status = "Processing Ѻ", Color = "Black" });
                                 }
-                                UploadFiles(legitDactoList, fDteails);
+                                UploadFiles(legitDTOList, fileDetailsList);
                             }
 
                         }
@@ -616,7 +615,7 @@ namespace SyvoDor.Widget
         /// </summary>
         private void Grid_KeyDown(object sender, KeyEventArgs e)
         {
-            var legitDactoList = new List<SyvoDorDTO>();
+            var legitDTOList = new List<SyvoDorDTO>();
             try
             {
                 // Pasted files are looked up in the mapping by their lower-case name without
@@ -666,20 +665,19 @@ namespace SyvoDor.Widget
                                 var extension = string.Empty;
                                 for (int i = 0; i < selectedFiles.Length; i++)
                                 {
-                                    var syvoDorDTO = new SyvoDorDTO();
-                                    syvoDorDTO = SyvoDor.Common.Helper.GetSyvoDorDTO(selectedFiles[i]);
+                                    var syvoDorDTO = SyvoDor.Common.Helper.GetSyvoDorDTO(selectedFiles[i]);
                                     filenames.Add(syvoDorDTO.CustomFileNamesMapping.FirstOrDefault(x => x.Key == Path.GetFileNameWithoutExtension(selectedFiles[i].ToLower())).Value);
                                     uniquenames.Add(syvoDorDTO.CustomFileNamesMapping.FirstOrDefault(x => x.Key == Path.GetFileNameWithoutExtension(selectedFiles[i].ToLower())).Key);
                                     extension = syvoDorDTO.FileExtention;
-                                    legitDactoList.Add(syvoDorDTO);
+                                    legitDTOList.Add(syvoDorDTO);
                                 }
 
-                                for (int i = 0; i < legitDactoList.Count; i++)
+                                for (int i = 0; i < legitDTOList.Count; i++)
                                 {
                                     string fileName = filenames[i] + "." + extension;
                                     FileDetailsObservable.Insert(0, new FileDetails { UniqueName = uniquenames[i], FileName = fileName, Status = "Processing Ѻ", Color = "Black" });
                                 }
-                                UploadFilesAlt(legitDactoList);
+                                UploadFilesAlt(legitDTOList);
                             }
                             else
                             {
@@ -718,20 +716,19 @@ namespace SyvoDor.Widget
                                         var extension = string.Empty;
                                         for (int i = 0; i < selectedFiles.Length; i++)
                                         {
-                                            var syvoDorDTO = new SyvoDorDTO();
-                                            syvoDorDTO = SyvoDor.Common.Helper.GetSyvoDorDTO(selectedFiles[i]);
+                                            var syvoDorDTO = SyvoDor.Common.Helper.GetSyvoDorDTO(selectedFiles[i]);
                                             filenames.Add(syvoDorDTO.CustomFileNamesMapping.FirstOrDefault(x => x.Key == Path.GetFileNameWithoutExtension(selectedFiles[i].ToLower())).Value);
                                             uniquenames.Add(syvoDorDTO.CustomFileNamesMapping.FirstOrDefault(x => x.Key == Path.GetFileNameWithoutExtension(selectedFiles[i].ToLower())).Key);
                                             extension = syvoDorDTO.FileExtention;
-                                            legitDactoList.Add(syvoDorDTO);
+                                            legitDTOList.Add(syvoDorDTO);
                                         }
 
-                                        for (int i = 0; i < legitDactoList.Count; i++)
+                                        for (int i = 0; i < legitDTOList.Count; i++)
                                         {
                                             string fileName = filenames[i] + "." + extension;
                                             FileDetailsObservable.Insert(0, new FileDetails { UniqueName = uniquenames[i], FileName = fileName, Status = "Processing Ѻ", Color = "Black" });
                                         }
-                                        UploadFilesAlt(legitDactoList);
+                                        UploadFilesAlt(legitDTOList);
                                     }
                                     else
                                     {
@@ -812,11 +809,11 @@ namespace SyvoDor.Widget
                     };
                     // Uses the selected row, not the clicked link's row. With no selection the
                     // cast throws, and the catch shows "File not converted yet."
-                    var x = ((FileDetails)dataGrid.SelectedItem).UniqueName.ToString();
+                    var uniqueName = ((FileDetails)dataGrid.SelectedItem).UniqueName;
                     var actualName = string.Empty;
                     // The stored name is found only after this session has downloaded the file.
                     // Otherwise actualName stays null.
-                    fileValuePairs.TryGetValue(x, out actualName);
+                    fileValuePairs.TryGetValue(uniqueName, out actualName);
                     // "/select," opens Explorer with the file highlighted inside the folder.
                     explorerProcess.StartInfo.Arguments = "/select,\"" + source.NavigateUri.OriginalString + "\\" + (actualName ?? "") + "\"";
                     explorerProcess.Start();
@@ -913,7 +910,7 @@ namespace SyvoDor.Widget
                 string invalidexts = string.Empty;
                 if (FileExtensionValidator.AreExtensionsSupported(extensionList, ref invalidexts))
                 {
-                    var legitDactoList = new List<SyvoDorDTO>();
+                    var legitDTOList = new List<SyvoDorDTO>();
                     var filenames = new List<string>();
                     var uniquenames = new List<string>();
                     var extension = string.Empty;
@@ -921,16 +918,15 @@ namespace SyvoDor.Widget
                     for (int i = 0; i < selectedFiles.Length; i++)
                     {
                         var isOpenComparerFile = false;
-                        var syvoDorDTO = new SyvoDorDTO();
-                        syvoDorDTO = SyvoDor.Common.Helper.GetSyvoDorDTO(selectedFiles[i]);
+                        var syvoDorDTO = SyvoDor.Common.Helper.GetSyvoDorDTO(selectedFiles[i]);
                         var item = syvoDorDTO.CustomFileNamesMapping.ContainsKey(Path.GetFileNameWithoutExtension(selectedFiles[i].ToLower())) ? syvoDorDTO.CustomFileNamesMapping.First(x => x.Key == Path.GetFileNameWithoutExtension(selectedFiles[i].ToLower())) : new KeyValuePair<string, string>();
 
                         if (syvoDorDTO.DeliveryMethod == "open" && string.IsNullOrWhiteSpace(item.Value))
                         {
                             isOpenComparerFile = true;
-                            var ops = new FileNameMapping(selectedFiles[i].ToLower(), selectedFiles, true);
-                            ops.PositionLeftTop(Left, Top);
-                            ops.ShowDialog();
+                            var fileNameMapping = new FileNameMapping(selectedFiles[i].ToLower(), selectedFiles, true);
+                            fileNameMapping.PositionLeftTop(Left, Top);
+                            fileNameMapping.ShowDialog();
 
                             item = syvoDorDTO.CustomFileNamesMapping.ContainsKey(Path.GetFileNameWithoutExtension(selectedFiles[i].ToLower())) ? syvoDorDTO.CustomFileNamesMapping.First(x => x.Key == Path.GetFileNameWithoutExtension(selectedFiles[i].ToLower())) : new KeyValuePair<string, string>();
                         }
@@ -946,17 +942,17 @@ namespace SyvoDor.Widget
                             return;
                         }
 
-                        legitDactoList.Add(syvoDorDTO);
+                        legitDTOList.Add(syvoDorDTO);
                     }
 
                     var fileDetailsList = new List<FileDetails>();
-                    for (int i = 0; i < legitDactoList.Count; i++)
+                    for (int i = 0; i < legitDTOList.Count; i++)
                     {
                         string fileName = filenames[i] + "." + extension;
                         fileDetailsList.Add(new FileDetails { UniqueName = uniquenames[i], FileName = fileName, Status = "Processing Ѻ", Color = "Black" });
                     }
 
-                    UploadFiles(legitDactoList, fileDetailsList);
+                    UploadFiles(legitDTOList, fileDetailsList);
                 }
                 else
                 {
