@@ -853,8 +853,8 @@ namespace SyvoDor.Widget
                 }
                 else
                 {
-                    var cmb = SaveLocationCmb.SelectedValue;
-                    if (cmb.ToString() == "email")
+                    var saveLocation = SaveLocationCmb.SelectedValue;
+                    if (saveLocation.ToString() == "email")
                     {
                         if (string.IsNullOrWhiteSpace(EmailAddress.Text))
                         {
@@ -874,7 +874,7 @@ namespace SyvoDor.Widget
                             return;
                         }
                     }
-                    else if (cmb.ToString() == "other")
+                    else if (saveLocation.ToString() == "other")
                     {
                         if (string.IsNullOrWhiteSpace(SaveFolderPath.Text))
                         {
@@ -896,9 +896,9 @@ namespace SyvoDor.Widget
                     }
                     foreach (var syvoDorDTO in syvoDorDTOs)
                     {
-                        // cmb is the combo's SelectedValue, one of the option codes set in the
-                        // constructor, so these constant patterns match those string values.
-                        switch (cmb)
+                        // saveLocation is the combo's SelectedValue, one of the option codes set in
+                        // the constructor, so these constant patterns match those string values.
+                        switch (saveLocation)
                         {
                             case "desktop":
                                 syvoDorDTO.DeliveryMethod = "download";
@@ -1646,22 +1646,22 @@ namespace SyvoDor.Widget
                     }
                 case "braille":
                     {
-                        var mp3VM = (BrailleViewModel)item;
+                        var brailleVM = (BrailleViewModel)item;
                         break;
                     }
                 case "e-book":
                     {
-                        var mp3VM = (EbookViewModel)item;
+                        var ebookVM = (EbookViewModel)item;
                         break;
                     }
                 case "accessibility":
                     {
-                        var mp3VM = (AccessibilityViewModel)item;
+                        var accessibilityVM = (AccessibilityViewModel)item;
                         break;
                     }
                 case "daisy":
                     {
-                        var mp3VM = (DaisyViewModel)item;
+                        var daisyVM = (DaisyViewModel)item;
                         break;
                     }
             }
