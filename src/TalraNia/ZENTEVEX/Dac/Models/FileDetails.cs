@@ -9,11 +9,11 @@ namespace TalraNia.ZENTEVEX.Dac.Models
     /// </summary>
     public class FileDetails : INotifyPropertyChanged
     {
+        private string status;
         /// <summary>
         /// Holds the color value after the high-contrast substitution in the Color setter, so the
         /// getter can return a different string from the one assigned.
         /// </summary>
-        private string status;
         private string color;
 
         public string UniqueName { get; set; }
