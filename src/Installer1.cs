@@ -53,15 +53,15 @@ namespace SyvoDor.Widget
                 GenerateWidgetSettings();
             }
 
-            DirectoryInfo d1 = new DirectoryInfo(commonApplicationData);
-            DirectorySecurity d1Sec = d1.GetAccessControl();
-            d1Sec.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), FileSystemRights.ReadAndExecute, InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit, PropagationFlags.NoPropagateInherit, AccessControlType.Allow));
-            d1.SetAccessControl(d1Sec);
+            DirectoryInfo commonDirectory = new DirectoryInfo(commonApplicationData);
+            DirectorySecurity commonSecurity = commonDirectory.GetAccessControl();
+            commonSecurity.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), FileSystemRights.ReadAndExecute, InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit, PropagationFlags.NoPropagateInherit, AccessControlType.Allow));
+            commonDirectory.SetAccessControl(commonSecurity);
 
-            DirectoryInfo d2 = new DirectoryInfo(applicationData);
-            DirectorySecurity d2Sec = d2.GetAccessControl();
-            d2Sec.AddAccessRule(new FileSystemAccessRule(WindowsIdentity.GetCurrent().User, FileSystemRights.FullControl, InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit, PropagationFlags.NoPropagateInherit, AccessControlType.Allow));
-            d2.SetAccessControl(d2Sec);
+            DirectoryInfo userDirectory = new DirectoryInfo(applicationData);
+            DirectorySecurity userSecurity = userDirectory.GetAccessControl();
+            userSecurity.AddAccessRule(new FileSystemAccessRule(WindowsIdentity.GetCurrent().User, FileSystemRights.FullControl, InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit, PropagationFlags.NoPropagateInherit, AccessControlType.Allow));
+            userDirectory.SetAccessControl(userSecurity);
         }
         public override void Rollback(System.Collections.IDictionary savedState)
         {
